@@ -1,0 +1,9 @@
+namespace RR_GameplayFramework
+{
+	public class RRGameStartInfo
+	{
+		public string GameModePrefab;
+		public string GameOverScene;
+		public string GameQuitScene;
+	}
+}

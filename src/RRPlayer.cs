@@ -1,0 +1,8 @@
+namespace RR_GameplayFramework
+{
+	public class RRPlayer
+	{
+		public bool IsRemote;
+		public object SavedProfile;
+	}
+}

@@ -1,0 +1,7 @@
+namespace RR_GameplayFramework
+{
+	public struct SecuredInt
+	{
+		public int Data;
+	}
+}

@@ -1,0 +1,4 @@
+namespace RR_FusionSockets
+{
+	public enum eGameType { Singleplayer }
+}

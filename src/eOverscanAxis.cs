@@ -1,0 +1,4 @@
+namespace RR_GameplayFramework.Support
+{
+	public enum eOverscanAxis { X, Y, XY }
+}
