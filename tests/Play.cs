@@ -1,0 +1,45 @@
+using System;
+using Example;
+using RR_GameplayFramework;
+using RR_SnowboardGame;
+using RRPlugin;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>Opens a screen through the host, as a player arriving from the main menu, on a fresh profile.</summary>
+	static class Play
+	{
+		public static SnowboardPlayerProfile Profile { get { return RRWorldInfo.Instance.GetMainPlayer().SavedProfile as SnowboardPlayerProfile; } }
+
+		public static void Open(string scene, Action<SnowboardPlayerProfile> prepare = null)
+		{
+			Host.Open(SnowboardConst.MAIN_MENU);
+			SnowboardConst.GAME_MODE = eSnowboardGameMode.Freeride;
+			SnowboardConst.APP_TYPE = eAppType.Full;
+			RRQualitySettings.UseLowResScene = false;
+			prepare?.Invoke(Profile);
+			Application.LoadLevel(scene);
+			Engine.RunFrame();
+		}
+
+		public static string Text(string path)
+		{
+			SpriteText text = GameObject.Find(path).GetComponent<SpriteText>();
+			return text.IsHidden() ? null : text.Text;
+		}
+
+		public static bool Said(string line)
+		{
+			return RRPlugins.GetInstance().Log.Exists(l => l.Contains(line));
+		}
+
+		public static void Tap(string path)
+		{
+			Assert.True(Host.Tap(path), "tap " + path);
+		}
+	}
+}
