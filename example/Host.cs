@@ -123,7 +123,7 @@ namespace Example
 			Engine.RunFrame();
 		}
 
-		/// <summary>Every active object with what it shows: texts not hidden, toggle states, hidden, disabled or greyed controls.</summary>
+		/// <summary>Every active object with what it shows: texts not hidden, toggle states, hidden, disabled or greyed controls, where it is drawn.</summary>
 		public static string Show()
 		{
 			List<string> lines = new List<string>();
@@ -160,9 +160,10 @@ namespace Example
 			{
 				what += control.IsHidden() ? " [hidden]" : " [disabled]";
 			}
-			if (go.GetComponent<Renderer>()?.material.color == Color.gray)
+			Renderer renderer = go.GetComponent<Renderer>();
+			if (renderer != null)
 			{
-				what += " (grey)";
+				what += " @" + go.transform.position.x + "," + go.transform.position.y + (renderer.material.color == Color.gray ? " (grey)" : string.Empty);
 			}
 			if (what.Length > 0 || below.Count > 0)
 			{

@@ -10,8 +10,8 @@ namespace RR_SnowboardGame.UI
 	/// <summary>
 	/// Shows one popup at a time from the POPUP layout; one asked for while another is open waits
 	/// its turn. A button closes it, calls the target's method by name and raises onPopupDone. The
-	/// controller's OK presses the first button; cancel presses the last one when the popup is
-	/// cancelable.
+	/// controller's OK presses the first button; cancel and the device's back key press the last
+	/// one, unless the popup is not cancelable.
 	/// </summary>
 	public class PopUpController : MonoBehaviour
 	{
@@ -42,9 +42,9 @@ namespace RR_SnowboardGame.UI
 			Show(title, text, 0, target, true, "BTN_YES", yes, "BTN_NO", no);
 		}
 
-		public void ShowLargeYesNoPopup(string text, string title, MonoBehaviour target, string yes, string no = null, bool cancelable = true, int price = 0)
+		public void ShowLargeYesNoPopup(string text, string title, MonoBehaviour target, string yes, string no = null, bool showPrice = false, int price = 0)
 		{
-			Show(title, text, price, target, cancelable, "BTN_YES", yes, "BTN_NO", no);
+			Show(title, text, showPrice ? price : 0, target, true, "BTN_YES", yes, "BTN_NO", no);
 		}
 
 		public void ShowLargeInfoPopup(string text, string title, MonoBehaviour target = null)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace RR_GameplayFramework.Support
@@ -12,32 +13,19 @@ namespace RR_GameplayFramework.Support
 			renderer.transform.position += OffsetInside(camera, renderer, axis);
 		}
 
-		/// <summary>Moves every object of the group by the offset that brings the reference objects inside.</summary>
+		/// <summary>Moves every object of the group by the offset that brings the first reference object found inside.</summary>
 		public static void MoveRendererGroupInsideOverscan(Camera camera, string[] group, string[] reference, eOverscanAxis axis)
 		{
-			Vector3 offset = Vector3.zero;
-			foreach (string path in reference)
+			GameObject referenceGO = reference.Select(path => GameObject.Find(path)).FirstOrDefault(go => go != null);
+			if (referenceGO == null)
 			{
-				GameObject go = GameObject.Find(path);
-				if (go != null)
-				{
-					Vector3 o = OffsetInside(camera, go.GetComponent<Renderer>(), axis);
-					offset = new Vector3(Larger(offset.x, o.x), Larger(offset.y, o.y));
-				}
+				return;
 			}
-			foreach (string path in group)
+			Vector3 offset = OffsetInside(camera, referenceGO.GetComponent<Renderer>(), axis);
+			foreach (GameObject go in group.Select(path => GameObject.Find(path)).Where(go => go != null))
 			{
-				GameObject go = GameObject.Find(path);
-				if (go != null)
-				{
-					go.transform.position += offset;
-				}
+				go.transform.position += offset;
 			}
-		}
-
-		static float Larger(float a, float b)
-		{
-			return System.Math.Abs(b) > System.Math.Abs(a) ? b : a;
 		}
 
 		static Vector3 OffsetInside(Camera camera, Renderer renderer, eOverscanAxis axis)

@@ -253,11 +253,14 @@ namespace RR_SnowboardGame.UI
 
 		protected void AdaptBottomBarForTV()
 		{
-			RROverscanHelper.MoveRendererGroupInsideOverscan(
-				UIManager.instance.uiCameras[0].camera,
-				new string[] { "BUTTONS/BTN_BACK", "BUTTONS/BTN_BUY_PTS", "BUTTONS/BTN_PURCHASE", "BUTTONS/BTN_CONTINUE" },
-				new string[] { "BUTTONS/BTN_BACK", "BUTTONS/BTN_CONTINUE" },
-				eOverscanAxis.XY);
+			foreach (string path in new string[] { "BUTTONS/BTN_BACK", "BUTTONS/BTN_BUY_PTS", "BUTTONS/BTN_PURCHASE", "BUTTONS/BTN_CONTINUE" })
+			{
+				GameObject go = GameObject.Find(path);
+				if (go != null)
+				{
+					RROverscanHelper.MoveRendererInsideOverscan(UIManager.instance.uiCameras[0].camera, go.GetComponent<Renderer>(), eOverscanAxis.XY);
+				}
+			}
 		}
 		#endregion
 	}
