@@ -15,9 +15,9 @@ namespace Tests
 	{
 		public static SnowboardPlayerProfile Profile { get { return RRWorldInfo.Instance.GetMainPlayer().SavedProfile as SnowboardPlayerProfile; } }
 
-		public static void Open(string scene, Action<SnowboardPlayerProfile> prepare = null)
+		public static void Open(string scene, Action<SnowboardPlayerProfile> prepare = null, string deviceModel = "PC")
 		{
-			Host.Open(SnowboardConst.MAIN_MENU);
+			Host.Open(SnowboardConst.MAIN_MENU, deviceModel);
 			SnowboardConst.GAME_MODE = eSnowboardGameMode.Freeride;
 			SnowboardConst.APP_TYPE = eAppType.Full;
 			RRQualitySettings.UseLowResScene = false;
@@ -40,6 +40,24 @@ namespace Tests
 		public static void Tap(string path)
 		{
 			Assert.True(Host.Tap(path), "tap " + path);
+		}
+
+		public static bool Shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+
+		public static bool Played(UISound sound)
+		{
+			return UISoundController.GetInstance().effects.playedOneShots.Contains(sound.ToString());
+		}
+
+		public static void CompleteObjectives(SnowboardPlayerProfile profile, string trackID)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				profile.completedObjectives.Add(trackID + "/" + i);
+			}
 		}
 	}
 }
