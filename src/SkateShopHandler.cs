@@ -1250,7 +1250,7 @@ namespace RR_SnowboardGame.UI
 			GameObject titleGo = normalGo.transform.Find("TITLE").gameObject;
 			// NORMAL is switched on so its RRTextController can take the colour, then set to the
 			// state read before.
-			bool isActive = normalGo.activeInHierarchy;
+			bool isActive = normalGo.activeSelf;
 			normalGo.SetActive(true);
 			normalGo.GetComponent<RRTextController>().SetColor(col);
 			normalGo.SetActive(isActive);
