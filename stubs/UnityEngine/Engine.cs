@@ -106,6 +106,8 @@ namespace UnityEngine
 			Screen.height = 640;
 			SystemInfo.deviceModel = "PC";
 			Application.Reset();
+			UIManager.instance = null;
+			Android.Permission.granted.Clear();
 			RRPlugin.RRPlugins.instance = null;
 			RRMediation.RRMediationController.instance = null;
 		}

@@ -63,7 +63,7 @@ namespace UnityEngine.Android
 	public static class Permission
 	{
 		public const string FineLocation = "android.permission.ACCESS_FINE_LOCATION";
-		static readonly HashSet<string> granted = new HashSet<string>();
+		internal static readonly HashSet<string> granted = new HashSet<string>();
 
 		public static bool HasUserAuthorizedPermission(string permission)
 		{
