@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Example;
 using RR_GameplayFramework;
 using RR_SnowboardGame;
@@ -45,6 +46,12 @@ namespace Tests
 		public static bool Shown(string path)
 		{
 			return GameObject.Find(path) != null;
+		}
+
+		/// <summary>The control whose HOVER look the controller's focus has turned on.</summary>
+		public static string Focused()
+		{
+			return UnityEngine.Object.FindObjectsOfType<GameObject>().Single(go => go.name == "HOVER").transform.parent.name;
 		}
 
 		public static bool Played(UISound sound)

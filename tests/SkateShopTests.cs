@@ -243,27 +243,22 @@ namespace Tests
 			Assert.Equal(Host.TRACK_SELECTION, Application.loadedLevelName);
 		}
 
-		static string Focused()
-		{
-			return Object.FindObjectsOfType<GameObject>().Single(go => go.name == "HOVER").transform.parent.name;
-		}
-
 		[Fact]
 		public void TheControllerMovesAcrossBothPagesAndUpFromTheOfferGoesToTheShownTab()
 		{
 			Open();
 			Host.Pad();
-			Assert.Equal("BTN_BACK", Focused());
+			Assert.Equal("BTN_BACK", Play.Focused());
 			Host.Key(KeyCode.UpArrow);
-			Assert.Equal("BTN_PACK_EXP_5", Focused());
+			Assert.Equal("BTN_PACK_EXP_5", Play.Focused());
 			Host.Key(KeyCode.UpArrow);
 			Host.Key(KeyCode.UpArrow);
-			Assert.Equal("BTN_OFFER", Focused());
+			Assert.Equal("BTN_OFFER", Play.Focused());
 			Host.Key(KeyCode.DownArrow);
-			Assert.Equal("BTN_PACK_EXP_4", Focused());
+			Assert.Equal("BTN_PACK_EXP_4", Play.Focused());
 			Host.Key(KeyCode.JoystickButton0);
 			Host.Key(KeyCode.JoystickButton0);
-			Assert.Equal("BTN_PACK_EXP_4", Focused());
+			Assert.Equal("BTN_PACK_EXP_4", Play.Focused());
 			Host.Key(KeyCode.UpArrow);
 			Host.Key(KeyCode.UpArrow);
 			Assert.Equal("HOVERON", State("TAB_EXP"));
@@ -275,7 +270,7 @@ namespace Tests
 			Assert.Equal("HOVERON", State("TAB_ITEMS"));
 			Host.Key(KeyCode.DownArrow);
 			Host.Key(KeyCode.DownArrow);
-			Assert.Equal("BTN_PACK_ITEMS_3", Focused());
+			Assert.Equal("BTN_PACK_ITEMS_3", Play.Focused());
 		}
 
 		[Fact]

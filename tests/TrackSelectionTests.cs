@@ -311,34 +311,29 @@ namespace Tests
 			Assert.Null(Play.Text("PROFILE_INFO/EXP"));
 		}
 
-		static string Focused()
-		{
-			return Object.FindObjectsOfType<GameObject>().Single(go => go.name == "HOVER" && go.transform.parent.name.StartsWith("BTN_")).transform.parent.name;
-		}
-
 		[Fact]
 		public void TheControllerMovesTheFocusAndRunsTheFocusedControl()
 		{
 			Play.Open(Host.TRACK_SELECTION);
 			Host.Pad();
 			Host.Key(KeyCode.JoystickButton1);
-			Assert.Equal("BTN_CONTINUE", Focused());
+			Assert.Equal("BTN_CONTINUE", Play.Focused());
 			Host.Key(KeyCode.LeftArrow);
-			Assert.Equal("BTN_BUY_PTS", Focused());
+			Assert.Equal("BTN_BUY_PTS", Play.Focused());
 			Host.Key(KeyCode.UpArrow);
-			Assert.Equal("BTN_RIGHT_ARROW", Focused());
+			Assert.Equal("BTN_RIGHT_ARROW", Play.Focused());
 			Host.Key(KeyCode.JoystickButton0);
 			Assert.Equal("Frozen Lake", Play.Text("UI_COMPO/TITLE_TEXT"));
 			Host.Key(KeyCode.DownArrow);
-			Assert.Equal("BTN_BUY_PTS", Focused());
+			Assert.Equal("BTN_BUY_PTS", Play.Focused());
 			Host.Key(KeyCode.RightArrow);
-			Assert.Equal("BTN_PURCHASE", Focused());
+			Assert.Equal("BTN_PURCHASE", Play.Focused());
 			Host.Key(KeyCode.JoystickButton0);
 			Assert.True(Play.Shown("POPUP"));
 			Host.Key(KeyCode.JoystickButton1);
 			Assert.Equal("Free EXP", Play.Text("POPUP/TITLE_TEXT"));
 			Host.Key(KeyCode.JoystickButton1);
-			Assert.Equal("BTN_PURCHASE", Focused());
+			Assert.Equal("BTN_PURCHASE", Play.Focused());
 			Host.Key(KeyCode.JoystickButton1);
 			Engine.RunFrame();
 			Assert.Equal(SnowboardConst.CHARA_MOD, Application.loadedLevelName);
