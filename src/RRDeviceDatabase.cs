@@ -28,7 +28,6 @@ namespace RR_GameplayFramework
 			new RRDeviceDefinition { Model = "AFTB", TV = RRDeviceDefinition.eTVKind.AmazonTV },
 			new RRDeviceDefinition { Model = "AFTM", TV = RRDeviceDefinition.eTVKind.AmazonTV },
 			new RRDeviceDefinition { Model = "Nexus Player", TV = RRDeviceDefinition.eTVKind.GoogleTV },
-			new RRDeviceDefinition { Model = "iPad4,1", LargeDevice = true },
 			new RRDeviceDefinition { Model = "Nexus 10", LargeDevice = true }
 		};
 

@@ -17,8 +17,6 @@ namespace RR_SnowboardGame
 		void Awake()
 		{
 			music = gameObject.AddComponent<AudioSource>();
-			music.clip = AudioClip.Create("UI_MUSIC", 1, 1, 44100, false);
-			music.loop = true;
 			music.Play();
 			effects = gameObject.AddComponent<AudioSource>();
 		}

@@ -51,7 +51,7 @@ namespace Tests
 			Assert.Equal(new[] { "track_02" }, profile.progressUnlockedLevels);
 			Assert.True(helper.SESSION_HAS_NEW_TRACK);
 			Assert.Equal("track_02", helper.NEW_UNLOCKED_TRACK);
-			Assert.Equal(4, Level("track_01").GetAchievementUnlockedCount(profile) + Level("track_02").GetAchievementUnlockedCount(profile) - 5);
+			Assert.Equal(4, Level("track_02").GetAchievementUnlockedCount(profile));
 		}
 
 		[Fact]

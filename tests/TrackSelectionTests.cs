@@ -113,6 +113,10 @@ namespace Tests
 			Play.Tap("POPUP/BTN_NO");
 			Host.DoubleTap(100f, 100f);
 			Assert.False(Play.Shown("POPUP"));
+			Host.DoubleTap(480f, 360f);
+			Play.Tap("POPUP/BTN_YES");
+			Assert.Contains("ach_two_tracks", Play.Profile.unlockedAchievements);
+			Assert.Equal(3250 - 3000 + 500, Play.Profile.profileEXP);
 		}
 
 		[Fact]

@@ -51,7 +51,6 @@ namespace UnityEngine
 	{
 		internal static double now;
 		public static float time { get { return (float)now; } }
-		public static float deltaTime { get { return 1f / 60f; } }
 	}
 
 	public static class Screen

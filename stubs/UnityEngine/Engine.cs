@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: the frame that runs Start, Update, Invoke and coroutines, and a reset for tests.
+// Stand-in for the Unity engine's player loop: the frame that runs Start, Update, Invoke and coroutines (resumed a frame on), and a reset for tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,8 +48,7 @@ namespace UnityEngine
 			}
 			else if (entry.routine.MoveNext())
 			{
-				WaitForSeconds wait = entry.routine.Current as WaitForSeconds;
-				entry.due = Time.now + (wait == null ? 0.001 : wait.seconds);
+				entry.due = Time.now + 0.001;
 				scheduled.Add(entry);
 			}
 		}

@@ -34,8 +34,6 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public bool loop;
 		public bool isPlaying { get; private set; }
 		/// <summary>The one-shot clips played, for a test to read.</summary>
 		public readonly List<string> playedOneShots = new List<string>();
