@@ -149,7 +149,7 @@ namespace Example
 			SpriteText text = go.GetComponent<SpriteText>();
 			if (text != null && !text.IsHidden() && text.Text.Length > 0)
 			{
-				what += " \"" + text.Text.Replace("\n", " ") + "\"" + (text.color == Color.gray ? " (grey)" : string.Empty);
+				what += " \"" + text.Text + "\"" + (text.color == Color.gray ? " (grey)" : string.Empty);
 			}
 			AutoSpriteControlBase control = go.GetComponent<AutoSpriteControlBase>();
 			if (control is UIStateToggleBtn toggle)

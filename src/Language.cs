@@ -19,7 +19,7 @@ namespace RR_SnowboardGame
 					int at = line.IndexOf('=');
 					if (at > 0)
 					{
-						strings[line.Substring(0, at).Trim()] = line.Substring(at + 1).TrimEnd('\r').Replace("\\n", "\n");
+						strings[line.Substring(0, at).Trim()] = line.Substring(at + 1).TrimEnd('\r');
 					}
 				}
 			}

@@ -50,7 +50,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now;
-		public static float time { get { return (float)now; } }
 	}
 
 	public static class Screen
