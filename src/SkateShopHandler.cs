@@ -100,8 +100,8 @@ namespace RR_SnowboardGame.UI
 
 			// Rest positions are captured after the Config calls have found the objects and before
 			// ShopPageSlideIn moves them to y 20.
-			this.shopPageDefaultPos = this.expPageGO.transform.position;
-			this.buttonsDefaultPos = this.buttonsGO.transform.position;
+			this.shopPageDefaultPos = this.expPageGO.transform.localPosition;
+			this.buttonsDefaultPos = this.buttonsGO.transform.localPosition;
 
 			//Navigation buttons ordering
 			this.AddNavButton(this.backBtn, null, new GameObject[] {proBtn, unlockLocationsBtn}, new GameObject[] {proBtn, unlockLocationsBtn}, null, "OnBack");
@@ -637,9 +637,11 @@ namespace RR_SnowboardGame.UI
 		/// </summary>
 		private void HandleVideoAdReady()
 		{
-			// Ready events only show a video after the player asked for one through OnWatchVideo.
+			// Ready events only show a video after the player asked for one through OnWatchVideo,
+			// one video for each request.
 			if (this.m_wantedToWatch && RRPlugins.GetInstance().MediationController != null)
 			{
+				this.m_wantedToWatch = false;
 				UISoundController.GetInstance().StopUIMusic(false);
 				RRPlugins.GetInstance().ActivityView.SetActivityViewEnabled(false, 0f);
 				RRPlugins.GetInstance().MediationController.ShowVideoAd();
@@ -654,6 +656,7 @@ namespace RR_SnowboardGame.UI
 			// The no-video popup appears only when the player asked for a video.
 			if (m_wantedToWatch)
 			{
+				m_wantedToWatch = false;
 				this.ClearVideoInputLock();
 				UISoundController.GetInstance().PlayUIMusic(false);
 				RRPlugins.GetInstance().ActivityView.SetActivityViewEnabled(false, 0f);

@@ -1286,6 +1286,7 @@ namespace RR_SnowboardGame.UI
 		void HandleVideoAdReady()
 		{
 			if (m_wantedToWatch && (RRPlugins.GetInstance().MediationController != null)) {
+				m_wantedToWatch = false;
 	    		UISoundController.GetInstance().StopUIMusic(false);
 				RRPlugins.GetInstance().ActivityView.SetActivityViewEnabled(false, 0);
 				RRPlugins.GetInstance().MediationController.ShowVideoAd();
@@ -1295,6 +1296,7 @@ namespace RR_SnowboardGame.UI
 		void HandleVideoAdFailed()
 		{
 			if (m_wantedToWatch) {
+				m_wantedToWatch = false;
                 ClearVideoInputLock();
 	    		UISoundController.GetInstance().PlayUIMusic(false);
 				RRPlugins.GetInstance().ActivityView.SetActivityViewEnabled(false, 0);

@@ -43,6 +43,13 @@ namespace Tests
 			Assert.Equal("Owned: every EXP reward is doubled", Play.Text("BTN_PACK_ITEMS_1/NORMAL"));
 			Assert.True(Grey("PAGE_ITEMS/BTN_PACK_ITEMS_4"));
 			Assert.False(Grey("PAGE_ITEMS/BTN_PACK_ITEMS_2"));
+
+			Host.Open(SnowboardConst.MAIN_MENU);
+			Application.LoadLevel(SnowboardConst.SKATE_SHOP);
+			GameObject.Find("SkateShopHandler").transform.position = new Vector3(0f, 100f, 0f);
+			Engine.RunFrame();
+			Assert.Equal(0f, GameObject.Find("PAGE_EXP").transform.localPosition.y);
+			Assert.Equal(0f, GameObject.Find("BUTTONS/TAB_ITEMS").transform.localPosition.y);
 		}
 
 		[Fact]
@@ -199,11 +206,17 @@ namespace Tests
 			Assert.Equal("Failed", Play.Text("POPUP/TITLE_TEXT"));
 			Assert.False(UISoundController.GetInstance().music.isPlaying);
 			Play.Tap("POPUP/BTN_OK");
+			RRMediationController.INSTANCE.RequestRichMedia(true);
+			Assert.False(Play.Shown("POPUP"));
 			Play.Tap("BUTTONS/BTN_OFFER");
 			Play.Tap("POPUP/BTN_VIDEO");
 			Assert.Equal("No video is available right now. Please try again later.", Play.Text("POPUP/BODY_TEXT"));
 			Assert.False(UIManager.instance.IsInputLocked());
 			Assert.True(UISoundController.GetInstance().music.isPlaying);
+			Play.Tap("POPUP/BTN_OK");
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			RRMediationController.INSTANCE.RequestRichMedia(true);
+			Assert.Equal(250, Play.Profile.profileEXP);
 		}
 
 		[Fact]

@@ -250,6 +250,8 @@ namespace Tests
 			Assert.Equal("You earned 250 EXP!", Play.Text("POPUP/BODY_TEXT"));
 			Assert.Equal("+250 EXP", Play.Text("PROFILE_INFO/EXP"));
 			Assert.True(Play.Said("[ads] banner BANNER"));
+			RRMediationController.INSTANCE.RequestRichMedia(true);
+			Assert.Equal(before + 250, Play.Profile.profileEXP);
 			Assert.False(Host.Tap("POPUP/BTN_OK"));
 			Engine.Run(5f);
 			Play.Tap("POPUP/BTN_OK");
