@@ -13,7 +13,7 @@ namespace RR_SnowboardGame.UI
 	public class SkateShopHandler : UIController
 	{
 		private const int MAX_PACK_ITEM = 2;
-		private SkateShopHandler.eState m_state;
+		private eState m_state;
 		private float initTabZ = -1f;
 		private SnowboardPlayerProfile currentProfile;
 		private IAPKeys.ProductKeys lastSelectedBundel;
@@ -62,10 +62,6 @@ namespace RR_SnowboardGame.UI
 		private long expToGain = 0L;
 		private UIButtonNavigation m_lastNav;
 
-		public SkateShopHandler()
-		{
-		}
- 
 		public override void Awake()
 		{
 			SnowboardConst.GAME_STATE = GameState.UI;
@@ -130,7 +126,7 @@ namespace RR_SnowboardGame.UI
 			this.AddNavButton(this.unlockRidersBtn, new GameObject[] {this.unlockBoardsBtn}, null, new GameObject[] {this.unlimitedBtn}, new GameObject[] {this.backBtn}, "OnBuyItem6");
 
 			this.ShopPageSlideIn();
-			this.SetState(SkateShopHandler.eState.page_exp);
+			this.SetState(eState.page_exp);
 			this.UpdateItemButtonLocks();
 
 			if (RRDeviceDatabase.Instance.CurrentDefinition.HasOverscan())
@@ -160,11 +156,11 @@ namespace RR_SnowboardGame.UI
 
 		protected override void OnQueueComplete()
 		{
-			if (LegacyInput.RRInput_Old.AnyActiveController())
+			if (RRInput_Old.AnyActiveController())
 			{
 				// Picks a controller focus 0.3 seconds after the last popup, and only when a
 				// controller is active.
-				base.Invoke("FindNextNav", 0.3f);
+				Invoke("FindNextNav", 0.3f);
 			}
 		}
 
@@ -201,7 +197,7 @@ namespace RR_SnowboardGame.UI
 					})
 			);
 
-			this.itemsTabBtn.gameObject.gameObject.transform.localPosition = new Vector3(this.itemsTabBtn.gameObject.transform.localPosition.x, 20f, this.itemsTabBtn.gameObject.transform.localPosition.z);
+			this.itemsTabBtn.gameObject.transform.localPosition = new Vector3(this.itemsTabBtn.gameObject.transform.localPosition.x, 20f, this.itemsTabBtn.gameObject.transform.localPosition.z);
 			iTween.MoveTo(
 				this.itemsTabBtn.gameObject,
 				iTween.Hash(
@@ -230,16 +226,16 @@ namespace RR_SnowboardGame.UI
 		/// <summary>
 		/// Switches between the exp page and the items page
 		/// </summary>
-		private void SetState(SkateShopHandler.eState state)
+		private void SetState(eState state)
 		{
 			this.m_state = state;
 
 			//Items Page Config
-			this.itemsPageGO.SetActive(this.m_state == SkateShopHandler.eState.page_items);
+			this.itemsPageGO.SetActive(this.m_state == eState.page_items);
 			// The tab shows hover only when controller focus is on it.
 			this.SetUIControlState(this.itemsTab.gameObject, this.currentNav != null && this.currentNav.owner == this.itemsTab.gameObject);
 			this.itemsTab.GetComponent<UIButtonExtention>().SetHover();
-			if (this.m_state == SkateShopHandler.eState.page_items)
+			if (this.m_state == eState.page_items)
 			{
 				this.itemsTab.GetComponent<UIButtonExtention>().SetHover();
 			}
@@ -249,10 +245,10 @@ namespace RR_SnowboardGame.UI
 			}
 
 			//EXP Page Config
-			this.expPageGO.SetActive(this.m_state == SkateShopHandler.eState.page_exp);
+			this.expPageGO.SetActive(this.m_state == eState.page_exp);
 			this.SetUIControlState(this.expTab.gameObject, this.currentNav != null && this.currentNav.owner == this.expTab.gameObject);
 
-			if (this.m_state == SkateShopHandler.eState.page_exp)
+			if (this.m_state == eState.page_exp)
 			{
 				this.expTab.GetComponent<UIButtonExtention>().SetHover();
 			}
@@ -264,7 +260,7 @@ namespace RR_SnowboardGame.UI
 			this.UpdateItemButtonLocks();
 
 			// With the offer button visible, each page shows its offer variant of the panel text.
-			if (this.m_state == SkateShopHandler.eState.page_exp)
+			if (this.m_state == eState.page_exp)
 			{
 				if (this.offerBtn.activeInHierarchy)
 				{
@@ -277,7 +273,7 @@ namespace RR_SnowboardGame.UI
 					this.expPanelTextOffer.SetActive(false);
 				}
 			}
-			else if (this.m_state == SkateShopHandler.eState.page_items)
+			else if (this.m_state == eState.page_items)
 			{
 				if (this.offerBtn.activeInHierarchy)
 				{
@@ -301,10 +297,10 @@ namespace RR_SnowboardGame.UI
 		protected override void OnEnableImpl()
 		{
 			//Controller INPUT
-			RRInput_Old.Instance.BindNavigateEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerNavEvent(OnChangeNavigation));
-			RRInput_Old.Instance.BindOkEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnItemSelect));
-			RRInput_Old.Instance.BindCancelEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnControllerBack));
-			RRInput_Old.Instance.BindDeviceBackEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnControllerBack));
+			RRInput_Old.Instance.BindNavigateEvent(OnChangeNavigation);
+			RRInput_Old.Instance.BindOkEvent(OnItemSelect);
+			RRInput_Old.Instance.BindCancelEvent(OnControllerBack);
+			RRInput_Old.Instance.BindDeviceBackEvent(OnControllerBack);
 
 			PopUpController.onPopupOpen += this.OnPopupOpen;
 			PopUpController.onPopupDone += this.OnPopupDone;
@@ -340,12 +336,10 @@ namespace RR_SnowboardGame.UI
 			if (!RRWorldInfo.ApplicationQuitting)
 			{
 				//Controller INPUT
-				RRInput_Old.Instance.UnbindNavigateEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerNavEvent(OnChangeNavigation));
-				// Unbinding with a new delegate works because C# delegates compare equal by target
-				// and method.
-				RRInput_Old.Instance.UnbindOkEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnItemSelect));
-				RRInput_Old.Instance.UnbindCancelEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnControllerBack));
-				RRInput_Old.Instance.UnbindDeviceBackEvent(new RR_SnowboardGame.LegacyInput.RRControllerBase.RRControllerEvent(OnControllerBack));
+				RRInput_Old.Instance.UnbindNavigateEvent(OnChangeNavigation);
+				RRInput_Old.Instance.UnbindOkEvent(OnItemSelect);
+				RRInput_Old.Instance.UnbindCancelEvent(OnControllerBack);
+				RRInput_Old.Instance.UnbindDeviceBackEvent(OnControllerBack);
 			}
 
 			// These events are static and must be removed here, or they keep calling into this
@@ -376,31 +370,31 @@ namespace RR_SnowboardGame.UI
 			RRPlugins.GetInstance().ActivityView.SetActivityViewEnabled(false, 0f);
 		}
 
-		private RRMediation.eSceneAdSize INSTANCE_getBannerTypeForScene()
+		private eSceneAdSize INSTANCE_getBannerTypeForScene()
 		{
 			// The exact resolution strings are checked before the TV and large-device tests. A
 			// "1136" device gets an interstitial even on TV.
 			if (SnowboardConst.GetResolutionText() == "960")
 			{
-				return RRMediation.eSceneAdSize.BANNER;
+				return eSceneAdSize.BANNER;
 			}
 			else if (SnowboardConst.GetResolutionText() == "1024")
 			{
-				return RRMediation.eSceneAdSize.SMART_BANNER;
+				return eSceneAdSize.SMART_BANNER;
 			}
 			else if (SnowboardConst.GetResolutionText() == "1136")
 			{
-				return RRMediation.eSceneAdSize.INTERSTITAL;
+				return eSceneAdSize.INTERSTITAL;
 			}
 			else if (isTV)
 			{
-				return RRMediation.eSceneAdSize.BANNER;
+				return eSceneAdSize.BANNER;
 			}
 			else if (RREtcetera.isLargeDevice())
 			{
-				return RRMediation.eSceneAdSize.INTERSTITAL;
+				return eSceneAdSize.INTERSTITAL;
 			}
-			return RRMediation.eSceneAdSize.BANNER;
+			return eSceneAdSize.BANNER;
 		}
 
 		/// <summary>
@@ -511,22 +505,22 @@ namespace RR_SnowboardGame.UI
 			UIButton aButton = null;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_1", "OnBuyItem1");
-			this.doubleEXPBtn = (aButton as UIButton).gameObject;
+			this.doubleEXPBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_2", "OnBuyItem2");
-			this.quadEXPBtn = (aButton as UIButton).gameObject;
+			this.quadEXPBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_3", "OnBuyItem3");
-			this.unlimitedBtn = (aButton as UIButton).gameObject;
+			this.unlimitedBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_4", "OnBuyItem4");
-			this.unlockLocationsBtn = ((aButton as UIButton)).gameObject;
+			this.unlockLocationsBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_5", "OnBuyItem5");
-			this.unlockBoardsBtn = ((aButton as UIButton)).gameObject;
+			this.unlockBoardsBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.itemsPageGO, "BTN_PACK_ITEMS_6", "OnBuyItem6");
-			this.unlockRidersBtn = ((aButton as UIButton)).gameObject;
+			this.unlockRidersBtn = aButton.gameObject;
 		}
 
 		private void ConfigExpPage()
@@ -534,28 +528,28 @@ namespace RR_SnowboardGame.UI
 			UIButton aButton = null;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_1", "OnBuyExp1");
-			this.poseurBtn = (aButton as UIButton).gameObject;
+			this.poseurBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_2", "OnBuyExp2");
-			this.amateurBtn = (aButton as UIButton).gameObject;
+			this.amateurBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_3", "OnBuyExp3");
-			this.noviceBtn = (aButton as UIButton).gameObject;
+			this.noviceBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_4", "OnBuyExp4");
-			this.semiproBtn = (aButton as UIButton).gameObject;
+			this.semiproBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_5", "OnBuyExp5");
-			this.proBtn = (aButton as UIButton).gameObject;
+			this.proBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_6", "OnBuyExp6");
-			this.masterBtn = (aButton as UIButton).gameObject;
+			this.masterBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_7", "OnBuyExp7");
-			this.legendBtn = (aButton as UIButton).gameObject;
+			this.legendBtn = aButton.gameObject;
 
 			aButton = this.ConfigButton(this.expPageGO, "BTN_PACK_EXP_8", "OnBuyExp8");
-			this.hofBtn = (aButton as UIButton).gameObject;
+			this.hofBtn = aButton.gameObject;
 		}
 
 		#region Rewarded Video Popup
@@ -912,18 +906,18 @@ namespace RR_SnowboardGame.UI
 		{
 			this.PlaySoundById(UISound.CLICK_SOUND);
 
-			this.SetState(SkateShopHandler.eState.page_exp);
+			this.SetState(eState.page_exp);
 		}
 
 		private void OnItemsTab()
 		{
 			this.PlaySoundById(UISound.CLICK_SOUND);
 
-			this.SetState(SkateShopHandler.eState.page_items);
+			this.SetState(eState.page_items);
 
 			// Runs the lock styling again 0.1 seconds later, after the items page has been active
 			// for a short time.
-			base.Invoke("UpdateItemButtonLocks", 0.1f);
+			Invoke("UpdateItemButtonLocks", 0.1f);
 		}
 
 		private void ConfigButtons()
@@ -1298,7 +1292,7 @@ namespace RR_SnowboardGame.UI
 
 		private void productPurchasedFail()
 		{
-			Debug.Log(base.GetType().Name + " -->> productPurchasedFail ");
+			Debug.Log(GetType().Name + " -->> productPurchasedFail ");
 
 			CleanUpShop();
 
@@ -1307,7 +1301,7 @@ namespace RR_SnowboardGame.UI
 
 		private void productPurchaseCanceledByUser()
 		{
-			Debug.Log(base.GetType().Name + " -->> productPurchaseCanceledByUser ");
+			Debug.Log(GetType().Name + " -->> productPurchaseCanceledByUser ");
 
 			CleanUpShop();
 		}
@@ -1374,7 +1368,7 @@ namespace RR_SnowboardGame.UI
 				// entry of its UP list.
 				if (currentNav.CallBack == "OnMoreExp" && direction == RRInput_Old.eInputNavigation.UP)
 				{
-					if (this.m_state == SkateShopHandler.eState.page_exp)
+					if (this.m_state == eState.page_exp)
 					{
 						newButton = TryUseForNavigation(this.expTabBtn);
 					}
@@ -1417,8 +1411,8 @@ namespace RR_SnowboardGame.UI
 
 			// Cancelling first restarts the 3 second wait. Several gains inside that window start
 			// only one roll, using the latest amount.
-			base.CancelInvoke("HideCashGain");
-			base.Invoke("HideCashGain", 3f);
+			CancelInvoke("HideCashGain");
+			Invoke("HideCashGain", 3f);
 		}
 
 		private void HideCashGain()
@@ -1426,7 +1420,7 @@ namespace RR_SnowboardGame.UI
 			// Starts the roll in Update from the stored gain. currentEXP is not reset here; only
 			// the end of a roll sets it back to zero.
 			this.isCalculatingEXP = true;
-			this.amountToRoll = (float)this.m_cashGainAmount.Data;
+			this.amountToRoll = this.m_cashGainAmount.Data;
 		}
 
 		private bool isCalculatingEXP;
@@ -1442,7 +1436,7 @@ namespace RR_SnowboardGame.UI
 				// equal steps. Each step is the gain divided by SESSION_TIME_ROLLING_TIME * 60, so
 				// the roll always takes that many frames whatever the amount. For example, a gain
 				// of 600 with a rolling time of 2 moves 5 per frame and ends after 120 frames.
-				this.incrementEXP = ((float)this.m_cashGainAmount.Data / (SnowboardConst.SESSION_TIME_ROLLING_TIME * 60.0f));
+				this.incrementEXP = this.m_cashGainAmount.Data / (SnowboardConst.SESSION_TIME_ROLLING_TIME * 60.0f);
 				this.amountToRoll -= this.incrementEXP;
 				this.currentEXP += this.incrementEXP;
 				this.expSubTextExt.Text = "+" + string.Format(Language.Get("profile_exp_text"), this.amountToRoll.ToString("N0", Language.GetCultureForCurrentLanguage()));
@@ -1470,7 +1464,7 @@ namespace RR_SnowboardGame.UI
 
 		private void OnPopupDone()
 		{
-			if (LegacyInput.RRInput_Old.AnyActiveController())
+			if (RRInput_Old.AnyActiveController())
 			{
 				if (m_lastNav != null)
 				{
