@@ -42,23 +42,23 @@ namespace Example
 
 		public static void Execute(string line)
 		{
-			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0)
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
 			{
 				return;
 			}
-			switch (w[0])
+			switch (words[0])
 			{
-				case "tap": Report(Tap(w[1]), w[1]); break;
-				case "swipe": Report(Swipe(w[1], Number(w[2]), Number(w[3])), w[1]); break;
-				case "doubletap": DoubleTap(Number(w[1]), Number(w[2])); break;
+				case "tap": Report(Tap(words[1]), words[1]); break;
+				case "swipe": Report(Swipe(words[1], Number(words[2]), Number(words[3])), words[1]); break;
+				case "doubletap": DoubleTap(Number(words[1]), Number(words[2])); break;
 				case "pad": Pad(); break;
-				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
-				case "network": Application.internetReachability = w[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
-				case "cheat": if (!SnowboardCheat.RunCheat(w[1])) Console.WriteLine("no cheat " + w[1]); break;
-				case "wait": Engine.Run(Number(w[1])); break;
+				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+				case "network": Application.internetReachability = words[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
+				case "cheat": if (!SnowboardCheat.RunCheat(words[1])) Console.WriteLine("no cheat " + words[1]); break;
+				case "wait": Engine.Run(Number(words[1])); break;
 				case "show": Console.Write(Show()); break;
-				default: Console.WriteLine("unknown command: " + w[0]); break;
+				default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		}
 
